@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or methods; it adds no behaviour where attached.
+/// </summary>
+public class MyWebLink : MonoBehaviour {
+}

@@ -1,0 +1,8 @@
+public enum ViewCamera
+{
+	none,
+	forward,
+	back,
+	wheels,
+	doors
+}
