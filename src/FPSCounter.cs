@@ -25,6 +25,7 @@ public class FPSCounter : MonoBehaviour
 	{
 		// Blank until the first sample is taken.
 		this.gui_text.text = string.Empty;
+		this.StartCoroutine(this.FPS());
 	}
 
 	public GUIText gui_text;

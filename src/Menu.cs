@@ -1001,6 +1001,7 @@ public class Menu : MonoBehaviour
         {
             last_screen_height = Screen.height;
             last_screen_width = Screen.width;
+            ChangeScreenScale();
             ChangePosers();
         }
 
