@@ -46,11 +46,12 @@ namespace Example
 			for (int i = 0; i < count && !Host.QuitRequested; i++) Host.Frame();
 		}
 
-		/// <summary>Runs a frame, then frames until Menu's click lockout has ended.</summary>
+		/// <summary>Runs a frame, frames until Menu's click lockout has ended, and one more for what the click started.</summary>
 		static void Settle()
 		{
 			Frames(1);
 			Ready();
+			Frames(1);
 		}
 
 		static void Ready()

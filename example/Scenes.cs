@@ -26,7 +26,7 @@ main_menu_social_buttons: *main_vk *main_fb *main_twitter *main_zd2
 main_menu_loading: menu_loading loading timer_loading timer_loading1
 select_track: *select_tutorial *select_desert *select_forest *select_bagdad *select_final *select_field *select_back select_mode game_mode select_grand_total select_tracks_money[8] select_tracks_locks[8] select_tracks_stars_go[8]
 unblock_level: *unblock_ok *unblock_cancel tr_unblock_level
-upgrades: *up_prev_car *up_next_car *buy_car *buy_skin *up_paint *lock *donate *up_engine_buy *up_wheels_buy *up_fuel_buy *up_saw_buy *up_nitro_buy *up_gun_buy *up_go *up_back your_credits up_car_name up_car_cost buy_engine buy_wheels buy_fuel buy_saw buy_nitro buy_gun bar_engine[3] bar_wheels[3] bar_fuel[4] bar_saw bar_nitro[4] bar_gun[3] mat_icon_nitro mat_icon_wheels mat_icon_gun mat_icon_otval don_item_text harv_hint_module
+upgrades: *up_prev_car *up_next_car *buy_car *buy_skin *up_paint *lock *donate *up_engine_buy *up_wheels_buy *up_fuel_buy *up_saw_buy *up_nitro_buy *up_gun_buy *up_go *up_back your_credits up_car_name up_car_cost buy_engine buy_wheels buy_fuel buy_saw buy_nitro buy_gun bar_engine[3] bar_wheels[3] bar_fuel[4] bar_saw bar_nitro[4] bar_gun[3] mat_icon_nitro mat_icon_wheels mat_icon_gun mat_icon_otval don_item_text harv_hint_module tutorial_garage confirm_window select_car_skin window_lock_car donate_window pre_donate_window
 harv_hint_module: harv_module_text
 tutorial_garage: tr_tutorial_garage tr_tutorial_garage_2
 confirm_window: *shop_ok *shop_cancel shop_item_title shop_item_cost buy
@@ -144,6 +144,7 @@ tutorial_bg: tutorial";
 			}
 
 			translate.menu = menu;
+			menu.translate_script = translate;
 			translate.languages = Languages;
 			translate.languages_flags = Languages.Select(Blank).ToArray();
 			menu.game_version = "1.0";

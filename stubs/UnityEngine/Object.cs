@@ -347,6 +347,7 @@ namespace UnityEngine
 			bool was = building;
 			building = true;
 			var copy = CloneTree(src, null, map);
+			copy.name += "(Clone)";
 			foreach (var c in map.Values.OfType<Component>().Where(c => !(c is Transform))) Repoint(c, map);
 			building = was;
 			if (position.HasValue) copy.transform.position = position.Value;

@@ -1,0 +1,96 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The rules the jobs rest on: star bounds, the coin cap, the garage tutorial and the language file's parsing.</summary>
+	public class RuleTests
+	{
+		static void Start(params (string key, int value)[] prefs)
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			PlayerPrefs.DeleteAll();
+			foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
+			PlayerPrefs.Save();
+			Game.Start(false);
+		}
+
+		static GameObject Obj(string name) => Host.Objects.FirstOrDefault(g => g.name == name);
+
+		[Fact]
+		public void Stars_AreAwardedOnlyAboveEachThreshold()
+		{
+			Start(("Level3", 2000), ("Level4", 3801), ("Level5", 1), ("Level6", 0), ("Level7", 4501));
+			Game.Run("click main_start");
+			string Stars(int track) => Obj("select_tracks_stars_go_" + track).GetComponent<Renderer>().sharedMaterial.mainTexture.name;
+			Assert.Equal("stars_2", Stars(3));
+			Assert.Equal("stars_3", Stars(4));
+			Assert.Equal("stars_1", Stars(5));
+			Assert.Equal("stars_0", Stars(6));
+			Assert.Equal("stars_2", Stars(7));
+		}
+
+		[Fact]
+		public void Coins_AreCappedAndTheExcessIsKeptUnderLimit()
+		{
+			Start(("Coins", 999000), ("Limit", 100));
+			Game.Run("click main_start");
+			Game.Run("click select_desert");
+			Menu.instance.StartDonate(0);
+			Assert.Equal(999999, JCar.credits);
+			Assert.Equal(999999, PlayerPrefs.GetInt("Coins"));
+			Assert.Equal(100 + 4001, PlayerPrefs.GetInt("Limit"));
+			Assert.Equal("999999", Obj("your_credits").GetComponent<TextMesh>().text);
+		}
+
+		[Fact]
+		public void GarageTutorial_HighlightsTheFirstWheelsOnlyWhenAffordable()
+		{
+			Start(("Coins", 399));
+			Game.Run("click main_start");
+			Game.Run("click select_desert");
+			Assert.False(Obj("tutorial_garage").activeSelf);
+
+			Start(("Coins", 400));
+			Game.Run("click main_start");
+			Game.Run("click select_desert");
+			Assert.True(Obj("tutorial_garage").activeSelf);
+			Assert.Equal(-2f, Obj("up_wheels_buy").transform.localPosition.z);
+			Assert.Contains("\n", Obj("tr_tutorial_garage").GetComponent<TextMesh>().text);
+			Game.Run("click up_wheels_buy");
+			Assert.False(Obj("tutorial_garage").activeSelf);
+			Assert.Equal(0f, Obj("up_wheels_buy").transform.localPosition.z);
+			Assert.True(Obj("confirm_window").activeSelf);
+
+			Start(("Coins", 400), ("Car0.Wheels", 1));
+			Game.Run("click main_start");
+			Game.Run("click select_desert");
+			Assert.False(Obj("tutorial_garage").activeSelf);
+		}
+
+		[Fact]
+		public void IniParser_KeepsValuesAsWrittenAndGivesNothingForAMissingSection()
+		{
+			string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Languages.txt");
+			string shipped = File.ReadAllText(file);
+			try
+			{
+				File.WriteAllText(file, "; comment\n[Test]\nEQ=a=b = c\r\n\nWRAP=one^two\nX = [x] coins\n[Other]\nEQ=other\n");
+				var ini = new IniParser();
+				Assert.Equal(new[] { "EQ", "WRAP", "X" }, ini.EnumSection("Test"));
+				Assert.Equal("a=b = c", ini.GetSetting("Test", "EQ"));
+				Assert.Equal("one^two", ini.GetSetting("Test", "WRAP"));
+				Assert.Equal(" [x] coins", ini.GetSetting("Test", "X"));
+				Assert.Empty(ini.EnumSection("Missing"));
+			}
+			finally
+			{
+				File.WriteAllText(file, shipped);
+			}
+		}
+	}
+}
