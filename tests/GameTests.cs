@@ -14,7 +14,7 @@ namespace Tests
 	/// <summary>Each test starts the game as the example does and plays it through the example's commands.</summary>
 	public class GameTests
 	{
-		static void Start(bool touch = false, params (string key, int value)[] prefs)
+		internal static void Start(bool touch = false, params (string key, int value)[] prefs)
 		{
 			CultureInfo.CurrentCulture = new CultureInfo("en-US");
 			PlayerPrefs.DeleteAll();
@@ -24,10 +24,10 @@ namespace Tests
 		}
 
 		static string Run(params string[] lines) => string.Join("\n", lines.Select(Game.Run));
-		static GameObject Obj(string name) => Host.Objects.FirstOrDefault(g => g.name == name);
+		internal static GameObject Obj(string name) => Host.Objects.FirstOrDefault(g => g.name == name);
 		static string Text(string name) => Obj(name).GetComponent<TextMesh>().text;
 		static bool Shown(string name) => Obj(name)?.activeInHierarchy == true;
-		static string Texture(string name) => Obj(name).GetComponent<Renderer>().sharedMaterial.mainTexture.name;
+		internal static string Texture(string name) => Obj(name).GetComponent<Renderer>().sharedMaterial.mainTexture.name;
 		static string[] Labels => Host.Objects.Select(g => g.GetComponent<TextMesh>()).Where(t => t != null).Select(t => t.text).ToArray();
 
 		[Fact]

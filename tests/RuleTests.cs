@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Example;
@@ -10,23 +9,15 @@ namespace Tests
 	/// <summary>The rules the jobs rest on: star bounds, the coin cap, the garage tutorial and the language file's parsing.</summary>
 	public class RuleTests
 	{
-		static void Start(params (string key, int value)[] prefs)
-		{
-			CultureInfo.CurrentCulture = new CultureInfo("en-US");
-			PlayerPrefs.DeleteAll();
-			foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
-			PlayerPrefs.Save();
-			Game.Start(false);
-		}
-
-		static GameObject Obj(string name) => Host.Objects.FirstOrDefault(g => g.name == name);
+		static void Start(params (string key, int value)[] prefs) => GameTests.Start(false, prefs);
+		static GameObject Obj(string name) => GameTests.Obj(name);
 
 		[Fact]
 		public void Stars_AreAwardedOnlyAboveEachThreshold()
 		{
 			Start(("Level3", 2000), ("Level4", 3801), ("Level5", 1), ("Level6", 0), ("Level7", 4501));
 			Game.Run("click main_start");
-			string Stars(int track) => Obj("select_tracks_stars_go_" + track).GetComponent<Renderer>().sharedMaterial.mainTexture.name;
+			string Stars(int track) => GameTests.Texture("select_tracks_stars_go_" + track);
 			Assert.Equal("stars_2", Stars(3));
 			Assert.Equal("stars_3", Stars(4));
 			Assert.Equal("stars_1", Stars(5));

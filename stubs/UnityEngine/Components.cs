@@ -92,7 +92,6 @@ namespace UnityEngine
 		public Vector3 velocity { get => _velocity; set { _velocity = value; sleeping = false; } }
 		public void Sleep() => sleeping = true;
 		public void WakeUp() => sleeping = false;
-		public bool IsSleeping() => sleeping;
 		internal bool Moving => !isKinematic && !sleeping && _velocity != Vector3.zero;
 	}
 
@@ -176,14 +175,12 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = new Vector2(1, 1);
 		public Material(string name) { this.name = name; }
 		public Material(Material source) : this(source.name)
 		{
 			color = source.color;
 			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 		}
 	}
 

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static Vector3 Cross(Vector3 a, Vector3 b) =>
 			new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -69,7 +68,6 @@ namespace UnityEngine
 		/// <summary>Rotates z degrees about z, then x about x, then y about y.</summary>
 		public static Quaternion Euler(float x, float y, float z) =>
 			Axis(Vector3.up, y) * Axis(Vector3.right, x) * Axis(Vector3.forward, z);
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
 		public Vector3 eulerAngles
 		{

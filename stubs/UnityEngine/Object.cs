@@ -31,9 +31,6 @@ namespace UnityEngine
 			var go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.kept = true;
 		}
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-		public static T[] FindObjectsOfType<T>() where T : Object =>
-			Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().ToArray();
 	}
 
 	public sealed class GameObject : Object
@@ -77,10 +74,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => comps.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() =>
-			transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).Prepend(GetComponent<T>()).FirstOrDefault(c => c != null);
 
-		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 	}
 
@@ -149,7 +143,6 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -255,7 +248,16 @@ namespace UnityEngine
 			{
 				if (c.stack.Count == 0) { c.done = true; return; }
 				var e = c.stack.Peek();
-				if (!e.MoveNext()) { c.stack.Pop(); continue; }
+				bool more;
+				try { more = e.MoveNext(); }
+				catch (Exception ex)
+				{
+					// As the engine does: the error is logged and the coroutine ends.
+					Debug.LogError(ex);
+					c.done = true;
+					return;
+				}
+				if (!more) { c.stack.Pop(); continue; }
 				switch (e.Current)
 				{
 					case IEnumerator nested: c.stack.Push(nested); continue;

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine, written for this project: the transform hierarchy.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,9 +13,6 @@ namespace UnityEngine
 
 		public Transform parent { get => _parent; set => SetParent(value); }
 		public Transform root => _parent == null ? this : _parent.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -39,11 +35,8 @@ namespace UnityEngine
 			get => _parent == null ? localRotation : _parent.rotation * localRotation;
 			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 
-		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
@@ -61,6 +54,6 @@ namespace UnityEngine
 
 		public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
 		/// <summary>Turns about the object's own axes.</summary>
-		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
+		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
 	}
 }
