@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using ReadySprings;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Example
 {

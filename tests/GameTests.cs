@@ -289,6 +289,7 @@ namespace Tests
 			Assert.Equal("KILLED 20 POINTS", Text("hint_0(Clone)"));
 			Assert.Equal(car.transform.position.x, Obj("hint_0(Clone)").transform.position.x);
 			Assert.True(Shown("blood(Clone)"));
+			Assert.True(Obj("blood(Clone)").GetComponent<Renderer>().material.color.a < 1);
 			Assert.True(Shown("explosion(Clone)"));
 			Assert.True(Shown("zombie_parts1(Clone)"));
 			Assert.True(SoundScript.Expl.isPlaying);
