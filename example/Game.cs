@@ -112,20 +112,8 @@ namespace Example
 			if (button == null) return "no button named " + name + " on screen";
 			Ready();
 			Vector2 p = Menu.instance.cam_menu.WorldToScreenPoint(button.bounds.center);
-			if (touch)
-			{
-				Host.SetTouches(new Touch { position = p, phase = TouchPhase.Began });
-				Frames(1);
-				Host.SetTouches(new Touch { position = p, phase = TouchPhase.Ended });
-				Frames(1);
-			}
-			else
-			{
-				Host.SetMouse(p, true);
-				Frames(1);
-				Host.SetMouse(p, false);
-				Frames(1);
-			}
+			Pointer(p, TouchPhase.Began, Vector2.zero);
+			Pointer(p, TouchPhase.Ended, Vector2.zero);
 			Settle();
 			return string.Empty;
 		}
@@ -135,18 +123,18 @@ namespace Example
 		{
 			var start = new Vector2(5, 5);
 			var step = by / DragFrames;
-			if (touch) Host.SetTouches(new Touch { position = start, phase = TouchPhase.Began });
-			else Host.SetMouse(start, true);
-			Frames(1);
-			for (int i = 1; i <= DragFrames; i++)
-			{
-				if (touch) Host.SetTouches(new Touch { position = start + step * i, deltaPosition = step, phase = TouchPhase.Moved });
-				else Host.SetMouse(start + step * i, true);
-				Frames(1);
-			}
-			if (touch) Host.SetTouches(new Touch { position = start + by, phase = TouchPhase.Ended });
-			else Host.SetMouse(start + by, false);
+			Pointer(start, TouchPhase.Began, Vector2.zero);
+			for (int i = 1; i <= DragFrames; i++) Pointer(start + step * i, TouchPhase.Moved, step);
+			Pointer(start + by, TouchPhase.Ended, Vector2.zero);
 			Settle();
+		}
+
+		/// <summary>One frame of the finger (with --touch) or of the mouse button, held until the phase is Ended.</summary>
+		static void Pointer(Vector2 p, TouchPhase phase, Vector2 delta)
+		{
+			if (touch) Host.SetTouches(new Touch { position = p, deltaPosition = delta, phase = phase });
+			else Host.SetMouse(p, phase != TouchPhase.Ended);
+			Frames(1);
 		}
 
 		/// <summary>Calls a public method without arguments on a race object's scripts, as the car would.</summary>

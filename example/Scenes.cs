@@ -90,6 +90,7 @@ tutorial_bg: tutorial";
 			var menu = root.GetComponent<Menu>();
 			var translate = root.GetComponent<Translate>();
 			var named = new Dictionary<string, GameObject>();
+			var lengths = new Dictionary<string, int>();
 			var windows = Layout.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(':')).ToArray();
 			int button = 0;
 			GameObject Named(string name, Transform parent)
@@ -104,7 +105,7 @@ tutorial_bg: tutorial";
 				foreach (var entry in w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
 				{
 					string name = entry.TrimStart('*').Split('[')[0];
-					int count = entry.Contains('[') ? int.Parse(entry.Split('[', ']')[1]) : 0;
+					int count = entry.Contains('[') ? lengths[name] = int.Parse(entry.Split('[', ']')[1]) : 0;
 					for (int i = 0; i < Math.Max(count, 1); i++) Named(count > 0 ? name + "_" + i : name, window.transform);
 					if (!entry.StartsWith("*")) continue;
 					// Buttons get their own cell, ten to a row, in front of the menu camera.
@@ -128,7 +129,7 @@ tutorial_bg: tutorial";
 					if (!f.FieldType.IsArray) f.SetValue(script, Part(Named(name, null), type));
 					else
 					{
-						int n = named.ContainsKey(name + "_0") ? named.Keys.Count(k => k.StartsWith(name + "_") && int.TryParse(k.Substring(name.Length + 1), out _)) : 0;
+						int n = lengths.GetValueOrDefault(name);
 						var arr = Array.CreateInstance(type, n);
 						for (int i = 0; i < n; i++) arr.SetValue(Part(named[name + "_" + i], type), i);
 						f.SetValue(script, arr);
