@@ -16,7 +16,7 @@ namespace Example
 	public static class Game
 	{
 		const int DragFrames = 20;
-		static bool touch;
+		static bool touch, loaded;
 
 		/// <summary>A fresh start, as a new run of the program: the scripts' statics as compiled, the prefs read again, scene 0.</summary>
 		public static void Start(bool useTouch)
@@ -35,15 +35,24 @@ namespace Example
 			}
 			touch = useTouch;
 			Host.Boot();
-			Host.BuildScene = Scenes.Build;
+			Host.BuildScene = level =>
+			{
+				loaded = true;
+				Scenes.Build(level);
+			};
 			Menu.isTouch = useTouch;
 			Application.LoadLevel(0);
 			Settle();
 		}
 
+		/// <summary>Runs the frames, and one more when the last one loaded a scene, so that the scene has started.</summary>
 		public static void Frames(int count)
 		{
-			for (int i = 0; i < count && !Host.QuitRequested; i++) Host.Frame();
+			for (int i = 0; (i < count || loaded) && !Host.QuitRequested; i++)
+			{
+				loaded = false;
+				Host.Frame();
+			}
 		}
 
 		/// <summary>Runs a frame, frames until Menu's click lockout has ended, and one more for what the click started.</summary>
@@ -129,11 +138,22 @@ namespace Example
 			Settle();
 		}
 
-		/// <summary>One frame of the finger (with --touch) or of the mouse button, held until the phase is Ended.</summary>
+		/// <summary>
+		/// One frame of the finger (with --touch) or of the mouse button, held until the phase is Ended.
+		/// The mouse gets to the point of a press with the button up, a frame before it is pressed.
+		/// </summary>
 		static void Pointer(Vector2 p, TouchPhase phase, Vector2 delta)
 		{
 			if (touch) Host.SetTouches(new Touch { position = p, deltaPosition = delta, phase = phase });
-			else Host.SetMouse(p, phase != TouchPhase.Ended);
+			else
+			{
+				if (phase == TouchPhase.Began)
+				{
+					Host.SetMouse(p, false);
+					Frames(1);
+				}
+				Host.SetMouse(p, phase != TouchPhase.Ended);
+			}
 			Frames(1);
 		}
 
@@ -155,7 +175,8 @@ namespace Example
 		{
 			var windows = Scenes.Layout.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(':')[0])
 				.Where(w => Find(w)?.activeInHierarchy == true);
-			var sb = new StringBuilder($"scene {Application.loadedLevel}\nwindows: {string.Join(", ", windows)}\n");
+			var sb = new StringBuilder($"scene {Application.loadedLevel}\nscreen {Screen.width}x{Screen.height}{(Screen.fullScreen ? ", full screen" : "")}\n" +
+				$"windows: {string.Join(", ", windows)}\n");
 			foreach (var t in Host.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<TextMesh>()).Where(t => t != null && t.text != string.Empty))
 				sb.Append($"{t.name}: {t.text.Replace("\n", " | ")}\n");
 			return sb.ToString().TrimEnd();
@@ -168,7 +189,7 @@ namespace Example
 			var sb = new StringBuilder($"{go.name}: active {go.activeInHierarchy}, position {t.position}, rotation {t.eulerAngles}, scale {t.localScale}\n");
 			var ren = go.GetComponent<Renderer>();
 			if (ren != null)
-				sb.Append($"material: colour {ren.sharedMaterial.color}, texture {ren.sharedMaterial.mainTexture?.name ?? "none"}, offset {ren.sharedMaterial.mainTextureOffset}\n");
+				sb.Append($"material: {ren.sharedMaterial.name}, colour {ren.sharedMaterial.color}, texture {ren.sharedMaterial.mainTexture?.name ?? "none"}, offset {ren.sharedMaterial.mainTextureOffset}\n");
 			var text = go.GetComponent<TextMesh>()?.text ?? go.GetComponent<GUIText>()?.text;
 			if (text != null) sb.Append($"text: {text.Replace("\n", " | ")}\n");
 			foreach (var s in go.GetComponents<MonoBehaviour>())

@@ -212,6 +212,8 @@ tutorial_bg: tutorial";
 			blood.GetComponent<objDestructor>().timeToDestruct = 1.5f;
 			menu.prefab_blood = blood;
 
+			menu.projector = Obj("projector", holder, Vector3.zero, typeof(ProjectorFollow));
+
 			menu.prefab_hints = Enumerable.Range(0, 3).Select(i =>
 			{
 				var hint = Obj("hint_" + i, holder, Vector3.zero, typeof(TextMesh), typeof(objDestructor));

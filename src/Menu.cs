@@ -1569,6 +1569,7 @@ public class Menu : MonoBehaviour
         // of the currently selected id.
         Destroy(instance_car);
         instance_car = (GameObject)Instantiate(prefab_cars[current_car_id]);
+        instance_projector = (GameObject)Instantiate(projector);
 
 
         // The garage tutorial appears only for car 0 with no wheel upgrade, and only when the
@@ -2109,6 +2110,7 @@ public class Menu : MonoBehaviour
                 {
                     rating_current = 0;
                     rating_scroll = 1;
+                    UpdateRating();
                 }
                 break;
 
@@ -2117,6 +2119,7 @@ public class Menu : MonoBehaviour
                 {
                     rating_current = 1;
                     rating_scroll = 1; ;
+                    UpdateRating();
                 }
                 break;
 

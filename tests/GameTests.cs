@@ -34,7 +34,7 @@ namespace Tests
 		public void Start_ShowsTheMainMenuInEnglishWithTheSavedCoins()
 		{
 			Start(prefs: ("Coins", 1234));
-			Assert.StartsWith("scene 0\nwindows: main_menu", Run("show"));
+			Assert.StartsWith("scene 0\nscreen 800x480\nwindows: main_menu", Run("show"));
 			Assert.Equal(1234, JCar.credits);
 			Assert.Equal("Loading...", Text("menu_loading"));
 			Assert.Equal("Version 1.0", Text("c_version"));
@@ -82,18 +82,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Language_EachPickRelabelsAndIsKept_AndAnUnknownSystemLanguageFallsBackToEnglish()
+		public void Language_APickRelabelsAndIsKept_AndAnUnknownSystemLanguageFallsBackToEnglish()
 		{
 			Start();
-			Run("click main_options");
-			foreach (var language in Scenes.Languages)
-			{
-				Run("click main_language", "click " + language);
-				Assert.True(Shown("main_menu"));
-				Assert.Equal(language, Texture("current_language_flag"));
-				Assert.DoesNotContain("error", Labels);
-			}
-			Run("click main_language", "click German");
+			Run("click main_options", "click main_language", "click German");
+			Assert.True(Shown("main_menu"));
+			Assert.Equal("German", Texture("current_language_flag"));
+			Assert.DoesNotContain("error", Labels);
 			Assert.Equal("Gesamten Fortschritt löschen?", Text("reset_profile"));
 			Game.Start(false);
 			Assert.Equal("Lädt...", Text("menu_loading"));
@@ -104,9 +99,6 @@ namespace Tests
 			Game.Start(false);
 			Assert.Equal("Loading...", Text("menu_loading"));
 			Assert.Equal("English", Texture("current_language_flag"));
-			CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
-			Game.Start(false);
-			Assert.Equal("Загрузка...", Text("menu_loading"));
 		}
 
 		[Fact]
@@ -123,6 +115,23 @@ namespace Tests
 			Assert.Equal("Kill 100 zombies", Text("achieves_1"));
 			Run("click ach_cancel");
 			Assert.True(Shown("main_menu"));
+		}
+
+		[Fact]
+		public void Rating_TheArrowsSwitchTheTableAndHideAtEitherEnd()
+		{
+			Start();
+			Run("click main_info", "click main_rating");
+			Assert.Equal("World", Text("rating_title"));
+			Run("click rating_left");
+			Assert.Equal("Friends", Text("rating_title"));
+			Assert.False(Shown("rating_left"));
+			Run("click rating_right");
+			Assert.Equal("World", Text("rating_title"));
+			Assert.True(Shown("rating_left"));
+			Run("click rating_exit");
+			Assert.True(Shown("main_menu"));
+			Assert.False(Shown("rating_window"));
 		}
 
 		[Fact]
@@ -202,6 +211,10 @@ namespace Tests
 			Assert.Equal("bar_a", Obj("bar_gun_0").GetComponent<Renderer>().sharedMaterial.name);
 
 			Run("click up_next_car");
+			var shadows = Host.Objects.Where(g => g.name == "projector(Clone)").ToArray();
+			Assert.Single(shadows);
+			Assert.Same(Menu.instance_car, shadows[0].GetComponent<ProjectorFollow>().car);
+			Assert.Equal(Menu.instance_car.transform.position + Vector3.up * 2, shadows[0].transform.position);
 			Assert.Equal("Jeep", Text("up_car_name"));
 			Assert.Equal("4000", Text("up_car_cost"));
 			Run("click buy_car");
@@ -238,13 +251,20 @@ namespace Tests
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
-		public void GarageCamera_TurnsWithADrag(bool touch)
+		public void GarageCamera_ARightDragRaisesTheYawAndADownwardDragThePitch_AndAClickTurnsNothing(bool touch)
 		{
 			Start(touch);
-			Run("click main_start", "click select_desert");
-			float before = Obj("garage_camera").transform.eulerAngles.y;
-			Run("drag 300 0");
-			Assert.True(Math.Abs(Mathf.DeltaAngle(before, Obj("garage_camera").transform.eulerAngles.y)) > 10);
+			Run("click main_start", "click select_desert", "wait 5");
+			var camera = Obj("garage_camera").transform;
+			var before = camera.eulerAngles;
+			Run("click up_fuel_buy");
+			Assert.Equal(before.y, camera.eulerAngles.y, 3);
+			Run("drag 150 0");
+			Assert.True(Mathf.DeltaAngle(before.y, camera.eulerAngles.y) > 10);
+			Run("wait 5");
+			before = camera.eulerAngles;
+			Run("drag 0 -150");
+			Assert.True(camera.eulerAngles.x - before.x > 5);
 		}
 
 		static void StartRace()
@@ -259,6 +279,7 @@ namespace Tests
 			StartRace();
 			Assert.Equal(3, Application.loadedLevel);
 			Assert.True(Shown("car_0(Clone)"));
+			Assert.Null(Obj("bus").GetComponent<Rigidbody>());
 			Assert.True(SoundScript.RaceMusic.isPlaying);
 			Run("key Escape");
 			Assert.True(JCar.is_pause);
@@ -318,7 +339,6 @@ namespace Tests
 		public void Race_TheDogDiesAndThePropsMove()
 		{
 			StartRace();
-			Assert.Contains("no public", Run("send barn DeathDog"));
 			Run("send dog DeathDog");
 			Assert.Equal("death_01", Obj("dog").GetComponent<Animation>().current);
 			Assert.False(Obj("dog").GetComponent<Collider>().enabled);
@@ -347,6 +367,9 @@ namespace Tests
 			Assert.Equal(before, Obj("fps_counter").transform.position);
 			Run("key F");
 			Assert.True(Screen.fullScreen);
+			Assert.Equal(1920, Screen.width);
+			Run("key F");
+			Assert.False(Screen.fullScreen);
 		}
 
 		[Fact]

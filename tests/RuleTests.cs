@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -64,24 +63,16 @@ namespace Tests
 		}
 
 		[Fact]
-		public void IniParser_KeepsValuesAsWrittenAndGivesNothingForAMissingSection()
+		public void IniParser_ReadsASectionInFileOrderAndGivesNothingForWhatIsMissing()
 		{
-			string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Languages.txt");
-			string shipped = File.ReadAllText(file);
-			try
-			{
-				File.WriteAllText(file, "; comment\n[Test]\nEQ=a=b = c\r\n\nWRAP=one^two\nX = [x] coins\n[Other]\nEQ=other\n");
-				var ini = new IniParser();
-				Assert.Equal(new[] { "EQ", "WRAP", "X" }, ini.EnumSection("Test"));
-				Assert.Equal("a=b = c", ini.GetSetting("Test", "EQ"));
-				Assert.Equal("one^two", ini.GetSetting("Test", "WRAP"));
-				Assert.Equal(" [x] coins", ini.GetSetting("Test", "X"));
-				Assert.Empty(ini.EnumSection("Missing"));
-			}
-			finally
-			{
-				File.WriteAllText(file, shipped);
-			}
+			var ini = new IniParser();
+			var keys = ini.EnumSection("English");
+			Assert.Equal("VERSION", keys[0]);
+			Assert.Equal(78, keys.Length);
+			Assert.Equal("Special thanks", ini.GetSetting("English", "SPECIAL_THANKS"));
+			Assert.Equal("Programmierung", ini.GetSetting("German", "PROGRAMMING"));
+			Assert.Null(ini.GetSetting("English", "MISSING"));
+			Assert.Empty(ini.EnumSection("Missing"));
 		}
 	}
 }

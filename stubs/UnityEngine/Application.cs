@@ -122,19 +122,40 @@ namespace UnityEngine
 		public const int NeverSleep = -1, SystemSetting = -2;
 	}
 
+	/// <summary>Like the engine, a new size or full-screen state takes effect when the frame ends.</summary>
 	public static class Screen
 	{
-		public static int width { get; internal set; } = 800;
-		public static int height { get; internal set; } = 480;
-		public static bool fullScreen { get; set; }
+		static int? nextWidth, nextHeight;
+		static bool? nextFull;
+		static bool full;
+		/// <summary>The display's own size, the desktop's when windowed.</summary>
+		internal static Resolution display = new Resolution { width = 1920, height = 1080 };
+		public static int width { get; private set; } = 800;
+		public static int height { get; private set; } = 480;
+		public static bool fullScreen { get => full; set => nextFull = value; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static Resolution currentResolution => new Resolution { width = width, height = height };
+		public static Resolution currentResolution => fullScreen ? new Resolution { width = width, height = height } : display;
 
 		public static void SetResolution(int w, int h, bool full)
 		{
-			width = w;
-			height = h;
-			fullScreen = full;
+			nextWidth = w;
+			nextHeight = h;
+			nextFull = full;
+		}
+
+		internal static void Apply()
+		{
+			width = nextWidth ?? width;
+			height = nextHeight ?? height;
+			full = nextFull ?? full;
+			nextWidth = nextHeight = null;
+			nextFull = null;
+		}
+
+		internal static void Reset()
+		{
+			SetResolution(800, 480, false);
+			Apply();
 		}
 	}
 

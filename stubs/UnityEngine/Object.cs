@@ -305,6 +305,7 @@ namespace UnityEngine
 				DestroyNow(d.obj);
 			}
 			Input.EndFrame();
+			Screen.Apply();
 			inFrame = false;
 			if (pendingLevel >= 0) LoadLevel(pendingLevel);
 		}
@@ -408,7 +409,7 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Objects => Engine.objects.ToArray();
 
 		/// <summary>Forgets every object, timer and input, and reads the prefs file again, as a new start.</summary>
-		public static void Boot(int width = 800, int height = 480)
+		public static void Boot()
 		{
 			Engine.objects.Clear();
 			Engine.destroyQueue.Clear();
@@ -418,9 +419,7 @@ namespace UnityEngine
 			Physics.contacts.Clear();
 			Time.Reset();
 			Input.Reset();
-			Screen.width = width;
-			Screen.height = height;
-			Screen.fullScreen = false;
+			Screen.Reset();
 			AudioListener.volume = 1;
 			PlayerPrefs.Reload();
 			QuitRequested = false;
