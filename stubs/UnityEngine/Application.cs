@@ -8,13 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown
-	}
+	public enum SystemLanguage { Chinese, English, French, German, Italian, Polish, Portuguese, Russian, Spanish, Ukrainian }
 
 	public static class Application
 	{
@@ -65,7 +59,6 @@ namespace UnityEngine
 						prefs[parts[1]] = parts[0] switch
 						{
 							"int" => int.Parse(parts[2], CultureInfo.InvariantCulture),
-							"float" => float.Parse(parts[2], CultureInfo.InvariantCulture),
 							_ => parts[2],
 						};
 				return prefs;
@@ -75,17 +68,14 @@ namespace UnityEngine
 		internal static void Reload() => prefs = null;
 
 		public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) => Prefs[key] = value;
-		public static void SetFloat(string key, float value) => Prefs[key] = value;
 		public static void SetString(string key, string value) => Prefs[key] = value;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-		public static void DeleteKey(string key) => Prefs.Remove(key);
 		public static void DeleteAll() => Prefs.Clear();
 
 		public static void Save() => System.IO.File.WriteAllLines(File, Prefs.Select(p =>
-			(p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+			(p.Value is int ? "int" : "string") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 	}
 
 	/// <summary>A fixed step of 1/60 s a frame, whatever the wall clock says.</summary>
@@ -159,9 +149,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, F }
+	public enum KeyCode { Escape, F }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{

@@ -87,12 +87,11 @@ namespace UnityEngine
 	{
 		Vector3 _velocity;
 		bool sleeping;
-		public bool isKinematic;
 		/// <summary>Setting a velocity wakes the body.</summary>
 		public Vector3 velocity { get => _velocity; set { _velocity = value; sleeping = false; } }
 		public void Sleep() => sleeping = true;
 		public void WakeUp() => sleeping = false;
-		internal bool Moving => !isKinematic && !sleeping && _velocity != Vector3.zero;
+		internal bool Moving => !sleeping && _velocity != Vector3.zero;
 	}
 
 	public static class Physics
@@ -124,14 +123,13 @@ namespace UnityEngine
 				body.transform.position += body.velocity * Time.deltaTime;
 				var own = body.GetComponent<Collider>();
 				if (own == null || !own.enabled) continue;
-				foreach (var other in colliders.Where(c => c.gameObject != body.gameObject && !c.destroyed))
+				foreach (var other in colliders.Where(c => c.gameObject != body.gameObject))
 				{
 					bool touching = (own.isTrigger || other.isTrigger) && own.bounds.Intersects(other.bounds);
 					if (!touching) { contacts.Remove((own, other)); continue; }
 					if (!contacts.Add((own, other))) continue;
 					foreach (var mb in own.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnTriggerEnter", other);
 					foreach (var mb in other.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnTriggerEnter", own);
-					if (own.destroyed || own.gameObject.destroyed) break;
 				}
 			}
 		}
@@ -139,7 +137,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		internal bool visible, own;
 		Material shared;
 
@@ -155,13 +152,12 @@ namespace UnityEngine
 			set { shared = value; own = true; }
 		}
 
-		/// <summary>A text grows with its longest line and its number of lines; anything else is a unit box.</summary>
+		/// <summary>A text's box grows with its longest line and its number of lines.</summary>
 		public Bounds bounds
 		{
 			get
 			{
 				var text = GetComponent<TextMesh>();
-				if (text == null) return Engine.BoxBounds(transform, Vector3.zero, Vector3.one);
 				var lines = text.text.Split('\n');
 				return Engine.BoxBounds(transform, Vector3.zero,
 					new Vector3(lines.Max(l => l.Length) * 0.2f * text.characterSize, lines.Length * 0.3f * text.characterSize, 0));
@@ -223,7 +219,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = string.Empty;
-		public Color color = Color.white;
 		public float characterSize = 1f;
 	}
 
@@ -267,7 +262,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
 		public float speed = 1f;
 	}
 
@@ -275,11 +269,10 @@ namespace UnityEngine
 	{
 		Dictionary<string, AnimationState> states;
 		public string current { get; private set; }
-		public bool isPlaying { get; private set; }
 		public AnimationState this[string name] =>
-			(states ??= new Dictionary<string, AnimationState>()).TryGetValue(name, out var s) ? s : states[name] = new AnimationState { name = name };
+			(states ??= new Dictionary<string, AnimationState>()).TryGetValue(name, out var s) ? s : states[name] = new AnimationState();
 		public bool Play() => Play("Take 001");
-		public bool Play(string animation) { current = animation; return isPlaying = true; }
+		public bool Play(string animation) { current = animation; return true; }
 		public void CrossFade(string animation) => Play(animation);
 		internal override void Cloned() { base.Cloned(); states = null; }
 	}
@@ -287,7 +280,6 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		public int emitted { get; private set; }
-		public void Emit(int count) => emitted += count;
+		public void Emit(int count) { }
 	}
 }

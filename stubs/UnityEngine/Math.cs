@@ -44,7 +44,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -142,7 +141,6 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-		public override string ToString() => eulerAngles.ToString();
 	}
 
 	public struct Color
@@ -164,8 +162,6 @@ namespace UnityEngine
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		static byte B(float f) => (byte)Mathf.RoundToInt(Mathf.Clamp(f, 0, 1) * 255);
 	}
 
 	public static class Mathf
@@ -228,7 +224,6 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider?.transform;
 	}
 
 	public struct Resolution

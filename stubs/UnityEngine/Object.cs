@@ -21,10 +21,10 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		/// <summary>The object goes when the frame ends.</summary>
+		public static void Destroy(Object obj)
 		{
-			if (!IsNull(obj)) Engine.destroyQueue.Add((obj, Time.time + t));
+			if (!IsNull(obj)) Engine.destroyQueue.Add(obj);
 		}
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -40,7 +40,6 @@ namespace UnityEngine
 		internal bool active = true;
 		internal readonly List<Component> comps = new List<Component>();
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -82,7 +81,7 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public string tag => gameObject.tag;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -92,17 +91,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool _enabled = true;
-		public bool enabled
-		{
-			get => _enabled;
-			set
-			{
-				bool was = _enabled;
-				_enabled = value;
-				if (value && !was && awoken) Engine.Send(this, "OnEnable");
-			}
-		}
+		public bool enabled { get; set; } = true;
 		internal bool awoken, started;
 		internal override void Cloned() => awoken = started = false;
 	}
@@ -111,15 +100,13 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal object waitFor;
+		internal IEnumerator routine;
+		internal float waitUntil;
 		internal bool done;
 		internal int startFrame = Time.frameCount;
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -163,7 +150,7 @@ namespace UnityEngine
 	internal static class Engine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
 		internal static bool building, inFrame;
@@ -211,7 +198,7 @@ namespace UnityEngine
 			return new Bounds((lo + hi) / 2, hi - lo);
 		}
 
-		/// <summary>Awake (then OnEnable) for each component under an active object that has not woken yet.</summary>
+		/// <summary>Awake for each component under an active object that has not woken yet.</summary>
 		internal static void Awaken(GameObject go)
 		{
 			if (building || !go.activeInHierarchy) return;
@@ -219,7 +206,6 @@ namespace UnityEngine
 			{
 				b.awoken = true;
 				Send(b, "Awake");
-				if (b.enabled) Send(b, "OnEnable");
 			}
 			foreach (var child in go.transform.children.ToArray()) Awaken(child.gameObject);
 		}
@@ -235,44 +221,24 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
-			var c = new Coroutine { owner = owner, methodName = name };
-			c.stack.Push(routine);
+			var c = new Coroutine { owner = owner, methodName = name, routine = routine };
 			Step(c);
 			if (!c.done) coroutines.Add(c);
 			return c;
 		}
 
+		/// <summary>Runs the coroutine to its next yield; a WaitForSeconds holds it until then, anything else for a frame.</summary>
 		static void Step(Coroutine c)
 		{
-			while (!c.done)
+			try { c.done = !c.routine.MoveNext(); }
+			catch (Exception ex)
 			{
-				if (c.stack.Count == 0) { c.done = true; return; }
-				var e = c.stack.Peek();
-				bool more;
-				try { more = e.MoveNext(); }
-				catch (Exception ex)
-				{
-					// As the engine does: the error is logged and the coroutine ends.
-					Debug.LogError(ex);
-					c.done = true;
-					return;
-				}
-				if (!more) { c.stack.Pop(); continue; }
-				switch (e.Current)
-				{
-					case IEnumerator nested: c.stack.Push(nested); continue;
-					case WaitForSeconds w: c.waitFor = Time.time + w.seconds; return;
-					default: c.waitFor = e.Current; return;
-				}
+				// As the engine does: the error is logged and the coroutine ends.
+				Debug.LogError(ex);
+				c.done = true;
 			}
+			if (!c.done) c.waitUntil = c.routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
 		}
-
-		static bool Ready(Coroutine c) => c.waitFor switch
-		{
-			float until => Time.time >= until,
-			Coroutine other => other.done,
-			_ => true,
-		};
 
 		internal static void Frame()
 		{
@@ -284,7 +250,7 @@ namespace UnityEngine
 			foreach (var c in coroutines.ToArray())
 			{
 				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) c.done = true;
-				else if (!c.done && c.startFrame != Time.frameCount && Ready(c)) Step(c);
+				else if (!c.done && c.startFrame != Time.frameCount && Time.time >= c.waitUntil) Step(c);
 			}
 			coroutines.RemoveAll(c => c.done);
 			foreach (var i in invokes.Where(i => Time.time >= i.at).ToArray())
@@ -294,16 +260,13 @@ namespace UnityEngine
 			}
 			foreach (var b in Live<MonoBehaviour>().Where(b => b.enabled && b.started)) Send(b, "LateUpdate");
 			if (Live<Camera>().Any(c => c.enabled))
-				foreach (var r in Live<Renderer>().Where(r => r.enabled && !r.visible).ToArray())
+				foreach (var r in Live<Renderer>().Where(r => !r.visible).ToArray())
 				{
 					r.visible = true;
 					foreach (var mb in r.GetComponents<MonoBehaviour>()) Send(mb, "OnBecameVisible");
 				}
-			foreach (var d in destroyQueue.Where(d => Time.time >= d.at).ToArray())
-			{
-				destroyQueue.Remove(d);
-				DestroyNow(d.obj);
-			}
+			foreach (var d in destroyQueue.ToArray()) DestroyNow(d);
+			destroyQueue.Clear();
 			Input.EndFrame();
 			Screen.Apply();
 			inFrame = false;

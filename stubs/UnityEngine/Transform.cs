@@ -11,10 +11,9 @@ namespace UnityEngine
 		Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
 
-		public Transform parent { get => _parent; set => SetParent(value); }
+		public Transform parent => _parent;
 		public Transform root => _parent == null ? this : _parent.root;
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position;
