@@ -2108,7 +2108,7 @@ public class Menu : MonoBehaviour
             case "rating_left":
                 if (rating_current > 0)
                 {
-                    rating_current = 0;
+                    rating_current--;
                     rating_scroll = 1;
                     UpdateRating();
                 }
@@ -2117,7 +2117,7 @@ public class Menu : MonoBehaviour
             case "rating_right":
                 if (rating_current < rating_max)
                 {
-                    rating_current = 1;
+                    rating_current++;
                     rating_scroll = 1; ;
                     UpdateRating();
                 }

@@ -92,8 +92,9 @@ public abstract class Spring <T>
 	public void SetParams( SpringParams p )
 	{
 		force = p.force;
-		// Set after force so the damping is derived from the new force.
-		dampingRatio = p.dampingRatio;
+		// Recomputed after force even when the ratio is unchanged, so the damping follows the new force.
+		_dampingRatio = p.dampingRatio;
+		SetDampingRatio();
 	}
 	
 	/// <summary>

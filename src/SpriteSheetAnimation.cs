@@ -46,7 +46,7 @@ using System.Collections;
 				int frameCount = xTiles*yTiles;
 				while (true)
 				{				
-					_curFrame = 1;	
+					_curFrame = 0;	
 					// Rows run from the top row (highest v) downwards, columns left to right.
 					for( int yStep = yTiles - 1 ; yStep >= 0 ; --yStep ){
 						for( int xStep = 0 ; xStep < xTiles ; ++xStep ){	
@@ -60,8 +60,8 @@ using System.Collections;
 							mh.uv = newUV;	
 							
 							_curFrame++;
-							// With 4x4 tiles, after the first frame _curFrame is 2 and
-							// normalizedTime is 2/16.
+							// With 4x4 tiles, after the first frame _curFrame is 1 and
+							// normalizedTime is 1/16; the last frame gives 16 and 1.
 							_normalizedTime= (float)_curFrame/frameCount;
 							yield return new WaitForSeconds(frameDelay);
 						}

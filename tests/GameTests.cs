@@ -129,6 +129,11 @@ namespace Tests
 			Run("click rating_right");
 			Assert.Equal("World", Text("rating_title"));
 			Assert.True(Shown("rating_left"));
+			Run("click rating_right", "click rating_right");
+			Assert.Equal("Today", Text("rating_title"));
+			Assert.False(Shown("rating_right"));
+			Run("click rating_left");
+			Assert.Equal("This week", Text("rating_title"));
 			Run("click rating_exit");
 			Assert.True(Shown("main_menu"));
 			Assert.False(Shown("rating_window"));

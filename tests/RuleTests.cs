@@ -1,11 +1,12 @@
 using System.Linq;
 using Example;
+using ReadySprings;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>The rules the jobs rest on: star bounds, the coin cap, the garage tutorial and the language file's parsing.</summary>
+	/// <summary>The rules the jobs rest on: star bounds, the coin cap, the garage tutorial, the language file's parsing and the springs' damping.</summary>
 	public class RuleTests
 	{
 		static void Start(params (string key, int value)[] prefs) => GameTests.Start(false, prefs);
@@ -73,6 +74,16 @@ namespace Tests
 			Assert.Equal("Programmierung", ini.GetSetting("German", "PROGRAMMING"));
 			Assert.Null(ini.GetSetting("English", "MISSING"));
 			Assert.Empty(ini.EnumSection("Missing"));
+		}
+
+		[Fact]
+		public void SpringParams_DampingFollowsANewForceUnderTheSameRatio()
+		{
+			var spring = new SpringFloat();
+			spring.SetParams(new SpringParams(100, 1));
+			Assert.Equal(20, spring.damping);
+			spring.SetParams(new SpringParams(400, 1));
+			Assert.Equal(40, spring.damping);
 		}
 	}
 }
