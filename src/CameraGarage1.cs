@@ -50,15 +50,14 @@ public class CameraGarage1 : MonoBehaviour
         this.trans = base.transform;
         // Random start yaw from camera_angles; seeding all three history values with it makes the
         // first inertia term zero.
-        this.deltaY = (float)CameraGarage1.camera_angles[new System.Random().Next(0, CameraGarage1.camera_angles.Length)];
-        float num = this.deltaY;
-        CameraGarage1.last_last_y = num;
-        CameraGarage1.last_y = num;
-        CameraGarage1.next_y = num;
-        Camera component = base.GetComponent<Camera>();
-        if (component != null)
+        this.deltaY = CameraGarage1.camera_angles[new System.Random().Next(0, CameraGarage1.camera_angles.Length)];
+        CameraGarage1.last_last_y = this.deltaY;
+        CameraGarage1.last_y = this.deltaY;
+        CameraGarage1.next_y = this.deltaY;
+        Camera camera = base.GetComponent<Camera>();
+        if (camera != null)
         {
-            component.fieldOfView = (float)CameraGarage1.field_of_view;
+            camera.fieldOfView = CameraGarage1.field_of_view;
         }
     }
 
@@ -131,12 +130,12 @@ public class CameraGarage1 : MonoBehaviour
         }
         this.deltaX = CameraGarage1.ClampAngle(this.deltaX, this.min_angleX, this.max_angleX);
         this.deltaY = CameraGarage1.ClampAngleY(this.deltaY, 0f, 360f);
-        Quaternion quaternion = Quaternion.Euler(this.deltaX, this.deltaY, 0f);
+        Quaternion rotation = Quaternion.Euler(this.deltaX, this.deltaY, 0f);
         // Places the camera distance units along its own view axis from the car, so it faces the
         // car.
-        Vector3 vector = quaternion * new Vector3(0f, 0f, this.distance) + this.car_object.position;
-        this.trans.rotation = quaternion;
-        this.trans.position = vector;
+        Vector3 position = rotation * new Vector3(0f, 0f, this.distance) + this.car_object.position;
+        this.trans.rotation = rotation;
+        this.trans.position = position;
     }
 
     private void LerpAxis()

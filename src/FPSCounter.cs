@@ -16,8 +16,8 @@ public class FPSCounter : MonoBehaviour
 			float timeSpan = Time.realtimeSinceStartup - lastTime;
 			int frameCount = Time.frameCount - lastFrameCount;
 			// 30 frames over 0.5 s reads as 60.
-			this.FramesPerSec = Mathf.RoundToInt((float)frameCount / timeSpan);
-			this.gui_text.text = this.FramesPerSec.ToString() + string.Empty;
+			this.FramesPerSec = Mathf.RoundToInt(frameCount / timeSpan);
+			this.gui_text.text = this.FramesPerSec.ToString();
 		}
 	}
 

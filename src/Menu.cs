@@ -454,7 +454,7 @@ public class Menu : MonoBehaviour
     /// </summary>
     void ChangeScreenScale()
     {
-        if (((float)Screen.width / (float)Screen.height) < 1.4f)
+        if (((float)Screen.width / Screen.height) < 1.4f)
         {
             cam_menu.orthographicSize = 6.0f;
         }

@@ -21,7 +21,7 @@ public class ScreenPoser : MonoBehaviour {
 
 	public void updatePosition() {
 		var transform = base.transform;
-		var ray = uiCamera.ViewportPointToRay((Vector3)position);
+		var ray = uiCamera.ViewportPointToRay(position);
 		// Puts the object 18 units along the ray and faces it away from the camera.
 		transform.position = ray.origin + ray.direction * 18f;
 		transform.rotation = Quaternion.LookRotation( ray.direction );

@@ -41,7 +41,7 @@ using System.Collections;
 				// order.
 				int uvCount = mh.uv.Length;
 				// Width divides out, so each frame is simply 1/xTiles by 1/yTiles in UV units.
-				Vector2 frameSize = new Vector2((float)sequence.width/ (float)xTiles/sequence.width, (float)sequence.height/ (float)yTiles/sequence.height);
+				Vector2 frameSize = new Vector2((float)sequence.width/ xTiles/sequence.width, (float)sequence.height/ yTiles/sequence.height);
 				
 				int frameCount = xTiles*yTiles;
 				while (true)
