@@ -1363,7 +1363,7 @@ public class Menu : MonoBehaviour
                 {
                     up_go.SetActive(false);
                     buy_skin_button.SetActive(true);
-                    up_car_cost.text = string.Empty + 1200;
+                    up_car_cost.text = string.Empty + skin_cost;
                 }
 
                 up_paint_butt.SetActive(true);
@@ -2118,7 +2118,7 @@ public class Menu : MonoBehaviour
                 if (rating_current < rating_max)
                 {
                     rating_current++;
-                    rating_scroll = 1; ;
+                    rating_scroll = 1;
                     UpdateRating();
                 }
                 break;
@@ -2175,7 +2175,7 @@ public class Menu : MonoBehaviour
 
                 Time.timeScale = 1;
                 StartCoroutine("StartRace");
-                MonoBehaviour.print("start");
+                print("start");
 
                 break;
 
